@@ -77,12 +77,9 @@ namespace ASP {
             WriteLiteral("        <div >\r\n            <div");
             
             
-            BeginWriteAttribute("class", " class=\"", 1992, "\"", 2015, 2);
-            WriteAttributeValue("", 2000, "alert", 2000, 5, true);
-            WriteAttributeValue(" ", 2005, Style, 2006, 10, false);
-            
-            
-            EndWriteAttribute();
+            WriteAttribute("class", System.Tuple.Create(" class=\"", 1992), System.Tuple.Create("\"", 2015),
+            System.Tuple.Create(System.Tuple.Create("", 2000), System.Tuple.Create<System.Object, System.Int32>("alert", 2000), true),
+            System.Tuple.Create(System.Tuple.Create(" ", 2005), System.Tuple.Create<System.Object, System.Int32>(Style, 2006), false));
             
             WriteLiteral(" id=\"LicenseLink\"");
             
@@ -91,13 +88,10 @@ namespace ASP {
             WriteLiteral(">\r\n                <i");
             
             
-            BeginWriteAttribute("class", " class=\"", 2078, "\"", 2100, 4);
-            WriteAttributeValue("", 2086, "fa", 2086, 2, true);
-            WriteAttributeValue(" ", 2088, Icon, 2089, 6, false);
-            WriteAttributeValue(" ", 2094, "fa-3x", 2095, 6, true);
-            
-            
-            EndWriteAttribute();
+            WriteAttribute("class", System.Tuple.Create(" class=\"", 2078), System.Tuple.Create("\"", 2100),
+            System.Tuple.Create(System.Tuple.Create("", 2086), System.Tuple.Create<System.Object, System.Int32>("fa", 2086), true),
+            System.Tuple.Create(System.Tuple.Create(" ", 2088), System.Tuple.Create<System.Object, System.Int32>(Icon, 2089), false),
+            System.Tuple.Create(System.Tuple.Create(" ", 2094), System.Tuple.Create<System.Object, System.Int32>("fa-3x", 2095), true));
             
             WriteLiteral(" style=\"vertical-align:middle \"");
             

@@ -6,6 +6,7 @@ using MM.Models;
 
 namespace ASP
 {
+    [System.Web.WebPages.PageVirtualPath("~/Views/Home/Rules.cshtml")]
     public class _Page_Views_Home_Rules_cshtml : WebViewPage<MMObjects>
     {
         public override void Execute()

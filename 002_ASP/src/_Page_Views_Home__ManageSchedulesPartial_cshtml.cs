@@ -8,6 +8,7 @@ namespace ASP
     /// Renders the schedule picker; the model supplies the options, and an empty list yields a
     /// drop-down with no choices.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPath("~/Views/Home/_ManageSchedulesPartial.cshtml")]
     public class _Page_Views_Home__ManageSchedulesPartial_cshtml : WebViewPage<List<SelectListItem>>
     {
         public override void Execute()

@@ -34,6 +34,7 @@ namespace ASP {
     /// <summary>
     ///_Page_Views__ViewStart_cshtml 的摘要描述
     ///</summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/_ViewStart.cshtml")]
     public class _Page_Views__ViewStart_cshtml : System.Web.Mvc.ViewStartPage {
         
         public _Page_Views__ViewStart_cshtml() {

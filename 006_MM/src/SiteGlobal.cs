@@ -10,13 +10,15 @@ public static class SiteGlobal
 {
     static SiteGlobal()
     {
-        SiteGlobal.Sonic = Quarovel.TurtleOut(WebConfigurationManager.AppSettings["Sonic"], "<encryption-key>");
+        SiteGlobal.Sonic = Quarovel.TurtleOut(WebConfigurationManager.AppSettings["Sonic"], "7RkPn9sUd");
         SiteGlobal.TennantID = WebConfigurationManager.AppSettings["TennantID"];
         SiteGlobal.User = WebConfigurationManager.AppSettings["User"];
-        SiteGlobal.CSec = Quarovel.TurtleOut(WebConfigurationManager.AppSettings["CSec"], "<encryption-key>");
+        SiteGlobal.CSec = Quarovel.TurtleOut(WebConfigurationManager.AppSettings["CSec"], "7RkPn9sUd");
         SiteGlobal.ClientID = WebConfigurationManager.AppSettings["ClientID"];
         SiteGlobal.Splinter = WebConfigurationManager.AppSettings["splinter"];
         SiteGlobal.AppVersion = WebConfigurationManager.AppSettings["AppVersion"];
+        SiteGlobal.LoginUrl = WebConfigurationManager.AppSettings["LoginUrl"];
+        SiteGlobal.ManagementUrl = WebConfigurationManager.AppSettings["ManagementUrl"];
         // Convert.ToBoolean yields false for a missing key but throws FormatException for any text
         // other than "true" or "false", which would fail the whole type initializer.
         SiteGlobal.EnableInstantMM = Convert.ToBoolean(WebConfigurationManager.AppSettings["EnableInstantMM"]);
@@ -68,4 +70,8 @@ public static class SiteGlobal
     public static string ClientID { get; set; }
 
     public static string CSec { get; set; }
+
+    public static string LoginUrl { get; set; }
+
+    public static string ManagementUrl { get; set; }
 }

@@ -29,7 +29,7 @@ namespace MM.Models
 		/// </summary>
 		public static AADToken GetAADToken()
 		{
-			RestClient restClient = new RestClient("https://login.microsoftonline.com/" + SiteGlobal.TennantID + "/oauth2/token");
+			RestClient restClient = new RestClient(SiteGlobal.LoginUrl + SiteGlobal.TennantID + "/oauth2/token");
 			// -1 tells RestSharp to wait with no timeout.
 			restClient.Timeout = -1;
 			RestRequest restRequest = new RestRequest(Method.POST);

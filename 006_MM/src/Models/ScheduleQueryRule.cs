@@ -70,7 +70,7 @@ namespace MM.Models
 		/// </summary>
 		public static Rootobject GetScheduleRule(string iD, AADToken aadToken)
 		{
-			RestClient restClient = new RestClient("https://management.azure.com" + iD + "?api-version=2021-08-01");
+			RestClient restClient = new RestClient(SiteGlobal.ManagementUrl + iD + "?api-version=2021-08-01");
 			restClient.Timeout = -1;
 			RestRequest restRequest = new RestRequest(Method.GET);
 			restRequest.AddHeader("Authorization", "Bearer " + aadToken.access_token);
@@ -96,7 +96,7 @@ namespace MM.Models
 			dynamic jsonBody;
 			AADToken aadToken = aADToken;
 
-			RestClient restClient = new RestClient("https://management.azure.com" + schUri + "?api-version=2021-08-01");
+			RestClient restClient = new RestClient(SiteGlobal.ManagementUrl + schUri + "?api-version=2021-08-01");
 			restClient.Timeout = -1;
 
 			RestRequest restRequest = new RestRequest(Method.GET);

@@ -97,7 +97,7 @@ namespace MM.Models
 		/// </summary>
 		public static Rootobject GetScheduleRules(string subscriptionID, AADToken aadToken)
 		{
-			RestClient restClient = new RestClient("https://management.azure.com/subscriptions/" + subscriptionID + "/providers/microsoft.insights/scheduledqueryrules?api-version=2021-08-01");
+			RestClient restClient = new RestClient(SiteGlobal.ManagementUrl + "/subscriptions/" + subscriptionID + "/providers/microsoft.insights/scheduledqueryrules?api-version=2021-08-01");
 			restClient.Timeout = -1;
 			RestRequest restRequest = new RestRequest(Method.GET);
 			restRequest.AddHeader("Authorization", "Bearer " + aadToken.access_token);

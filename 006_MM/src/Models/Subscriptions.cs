@@ -15,7 +15,7 @@ namespace MM.Models
         {
             #region RestRequest
 
-            var client = new RestClient("https://management.azure.com/subscriptions?api-version=2020-01-01");
+            var client = new RestClient(SiteGlobal.ManagementUrl + "/subscriptions?api-version=2020-01-01");
             client.Timeout = -1;
             var request = new RestRequest(Method.GET);
             request.AddHeader("Authorization", $"Bearer {aadToken.access_token}");
