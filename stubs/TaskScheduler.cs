@@ -115,10 +115,13 @@ namespace Microsoft.Win32.TaskScheduler
 
         internal void Save()
         {
-            using (var writer = XmlWriter.Create(File, new XmlWriterSettings { Indent = true }))
+            // Written whole, so a failed serialization leaves no half-written task.
+            var bytes = new MemoryStream();
+            using (var writer = XmlWriter.Create(bytes, new XmlWriterSettings { Indent = true }))
             {
                 Serializer.WriteObject(writer, Data);
             }
+            System.IO.File.WriteAllBytes(File, bytes.ToArray());
         }
     }
 
@@ -160,6 +163,8 @@ namespace Microsoft.Win32.TaskScheduler
 
     public class ExecAction
     {
+        internal ExecAction() { }
+
         public ExecAction(string path, string arguments, string workingDirectory)
         {
             Path = path;
@@ -210,6 +215,8 @@ namespace Microsoft.Win32.TaskScheduler
 
     public class DailyTrigger : Trigger
     {
+        internal DailyTrigger() { }
+
         public DailyTrigger(short daysInterval) { DaysInterval = daysInterval; }
 
         public short DaysInterval { get; set; }
@@ -221,6 +228,8 @@ namespace Microsoft.Win32.TaskScheduler
 
     public class WeeklyTrigger : Trigger
     {
+        internal WeeklyTrigger() { }
+
         public WeeklyTrigger(DaysOfTheWeek daysOfWeek, short weeksInterval) { DaysOfWeek = daysOfWeek; WeeksInterval = weeksInterval; }
 
         public DaysOfTheWeek DaysOfWeek { get; set; }
@@ -237,6 +246,8 @@ namespace Microsoft.Win32.TaskScheduler
 
     public class MonthlyTrigger : Trigger
     {
+        internal MonthlyTrigger() { }
+
         public MonthlyTrigger(int dayOfMonth, MonthsOfTheYear monthsOfYear) { DaysOfMonth = new[] { dayOfMonth }; MonthsOfYear = monthsOfYear; }
 
         public int[] DaysOfMonth { get; set; }
@@ -249,6 +260,8 @@ namespace Microsoft.Win32.TaskScheduler
 
     public class MonthlyDOWTrigger : Trigger
     {
+        internal MonthlyDOWTrigger() { }
+
         public MonthlyDOWTrigger(DaysOfTheWeek daysOfWeek, MonthsOfTheYear monthsOfYear, WhichWeek weeksOfMonth) { DaysOfWeek = daysOfWeek; MonthsOfYear = monthsOfYear; WeeksOfMonth = weeksOfMonth; }
 
         public DaysOfTheWeek DaysOfWeek { get; set; }

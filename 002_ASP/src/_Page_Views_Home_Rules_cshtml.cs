@@ -83,7 +83,7 @@ namespace ASP
                 // Html.Raw keeps the ampersands between query values unencoded inside the quoted
                 // script string.
                 Write(Html.Raw(Url.Action("GetObjects", "Home",
-                    new { dataFactory = Model.ObjectParmeter, resourcegroup = Model.ObjectID, multiple = "multiple" })));
+                    new { rules = Model.ObjectParmeter, id = Model.ObjectID, objectType = "multiple" })));
                 // cache false adds a timestamp parameter so a GET never returns a stale list.
                 WriteLiteral("',\r\n" +
                              "                cache: false,\r\n" +
@@ -106,9 +106,9 @@ namespace ASP
                              "                $.ajax({\r\n" +
                              "                    type: \"POST\",\r\n" +
                              "                    url: '");
-                // This upload URL carries no dataFactory or resourcegroup values, only the
-                // multiple and update flags.
-                Write(Html.Raw(Url.Action("GetObjects", "Home", new { multiple = "multiple", update = "true" })));
+                // This upload URL carries no rules or id values, only the multiple list type and
+                // the iscsv flag that makes GetObjects read the posted file.
+                Write(Html.Raw(Url.Action("GetObjects", "Home", new { objectType = "multiple", iscsv = "true" })));
                 // contentType and processData are false so the browser sends FormData as multipart
                 // with its own boundary instead of jQuery encoding it as a string.
                 WriteLiteral("',\r\n" +

@@ -47,8 +47,7 @@ namespace MM.Models
                         allListObjs.Add(new SelectListItem { Text = o1.objname, Value = o1.objguid.ToString() });
                     }
                 }
-
-                if (splitobejctIDs != null)
+                else if (splitobejctIDs != null)
                 {
                     if (splitobejctIDs.Contains(o1.objguid.ToString()))
                     {
