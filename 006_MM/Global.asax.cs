@@ -13,6 +13,8 @@ namespace MM
             FilterConfig.RegisterGlobalFilters(GlobalFilters.Filters);
 
             RouteTable.Routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
+            // The default action is Home's Rules, so Settings, whose page is Index, gets its own route.
+            RouteTable.Routes.MapRoute("Settings", "Settings/{action}", new { controller = "Settings", action = "Index" });
             RouteTable.Routes.MapRoute("Default", "{controller}/{action}/{id}", new { controller = "Home", action = "Rules", id = UrlParameter.Optional });
 
             BundleConfig.RegisterBundles(BundleTable.Bundles);

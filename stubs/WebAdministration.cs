@@ -58,7 +58,7 @@ namespace Microsoft.Web.Administration
         {
             var existing = Element.Attributes().FirstOrDefault(a => string.Equals(a.Name.LocalName, attributeName, StringComparison.OrdinalIgnoreCase));
             if (existing != null) { existing.Remove(); }
-            Element.SetAttributeValue(existing == null ? attributeName : existing.Name.LocalName, value is bool ? value.ToString().ToLowerInvariant() : value);
+            Element.SetAttributeValue(existing == null ? attributeName : existing.Name.LocalName, value is bool ? value.ToString().ToLowerInvariant() : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public object GetAttributeValue(string attributeName)
