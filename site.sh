@@ -58,7 +58,7 @@ http {
   }
 }
 CONF
-  nginx -c "$RUN_DIR/nginx/nginx.conf" -p "$RUN_DIR/nginx" &
+  nginx -c "$RUN_DIR/nginx/nginx.conf" -p "$RUN_DIR/nginx" >"$RUN_DIR/logs/nginx.log" 2>&1 &
   echo $! >"$RUN_DIR/nginx.pid"
 
   wait_for "http://127.0.0.1:$CLOUD_PORT/"
