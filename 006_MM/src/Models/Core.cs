@@ -1,20 +1,27 @@
+using System.Diagnostics;
+
 namespace MM.Models
 {
 	public class Core
 	{
 		/// <summary>
-		/// Writes an information entry to the Application log, the way Quarovel.CreateErrorEventLog
-		/// writes its errors.
+		/// Writes an information entry to the Application log; Quarovel.CreateErrorEventLog writes its
+		/// errors through the same WriteEntry.
 		/// </summary>
 		public static void CreateEventLog(string eventInfo, int eventNumber)
 		{
+			WriteEntry(eventInfo, EventLogEntryType.Information, eventNumber);
+		}
+
+		internal static void WriteEntry(string eventInfo, EventLogEntryType entryType, int eventNumber)
+		{
 			string eventLog = "Application";
 			string eventSource = "AzMMScheduler";
-			if (!System.Diagnostics.EventLog.SourceExists(eventSource))
+			if (!EventLog.SourceExists(eventSource))
 			{
-				System.Diagnostics.EventLog.CreateEventSource(eventSource, eventLog);
+				EventLog.CreateEventSource(eventSource, eventLog);
 			} // Create the event source if it does not exist
-			System.Diagnostics.EventLog.WriteEntry(eventSource, eventInfo, System.Diagnostics.EventLogEntryType.Information, eventNumber);
+			EventLog.WriteEntry(eventSource, eventInfo, entryType, eventNumber);
 		}
 	}
 }

@@ -80,13 +80,7 @@ namespace MM.Models
 		}
 		public static void CreateErrorEventLog(string eventInfo, int eventNumber)
 		{
-			string eventLog = "Application";
-			string eventSource = "AzMMScheduler";
-			if (!System.Diagnostics.EventLog.SourceExists(eventSource))
-			{
-				System.Diagnostics.EventLog.CreateEventSource(eventSource, eventLog);
-			} // Create the event source if it does not exist
-			System.Diagnostics.EventLog.WriteEntry(eventSource, eventInfo, System.Diagnostics.EventLogEntryType.Error, eventNumber);
+			Core.WriteEntry(eventInfo, System.Diagnostics.EventLogEntryType.Error, eventNumber);
 		}
 		public static int GetLicenseExpire()
 		{

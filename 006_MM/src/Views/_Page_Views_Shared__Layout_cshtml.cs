@@ -8,6 +8,15 @@ namespace ASP
     [System.Web.WebPages.PageVirtualPath("~/Views/Shared/_Layout.cshtml")]
     public class _Page_Views_Shared__Layout_cshtml : WebViewPage<dynamic>
     {
+        private void MenuItem(string text, string action, string controller)
+        {
+            WriteLiteral("                <li class=\"");
+            Write(Html.IsSelected(controller, action));
+            WriteLiteral("\">");
+            Write(Html.ActionLink(text, action, controller));
+            WriteLiteral("</li>\r\n");
+        }
+
         public override void Execute()
         {
             WriteLiteral("<!DOCTYPE html>\r\n<html>\r\n<head>\r\n" +
@@ -25,33 +34,18 @@ namespace ASP
             WriteLiteral("\">\r\n    <nav class=\"navbar navbar-default\">\r\n" +
                          "        <div class=\"container\">\r\n" +
                          "            <span class=\"navbar-brand\">Azure Maintenance Mode Scheduler</span>\r\n" +
-                         "            <ul class=\"nav navbar-nav\">\r\n" +
-                         "                <li class=\"");
-            Write(Html.IsSelected("Home", "Rules"));
-            WriteLiteral("\">");
-            Write(Html.ActionLink("Schedule", "Rules", "Home"));
-            WriteLiteral("</li>\r\n");
+                         "            <ul class=\"nav navbar-nav\">\r\n");
+            MenuItem("Schedule", "Rules", "Home");
             if (SiteGlobal.EnableInstantMM)
             {
-                WriteLiteral("                <li class=\"");
-                Write(Html.IsSelected("Home", "InstantMM"));
-                WriteLiteral("\">");
-                Write(Html.ActionLink("Instant MM", "InstantMM", "Home"));
-                WriteLiteral("</li>\r\n");
+                MenuItem("Instant MM", "InstantMM", "Home");
             }
             if (SiteGlobal.EnableManage)
             {
-                WriteLiteral("                <li class=\"");
-                Write(Html.IsSelected("Home", "Manage"));
-                WriteLiteral("\">");
-                Write(Html.ActionLink("Manage", "Manage", "Home"));
-                WriteLiteral("</li>\r\n");
+                MenuItem("Manage", "Manage", "Home");
             }
-            WriteLiteral("                <li class=\"");
-            Write(Html.IsSelected("Settings", "Index"));
-            WriteLiteral("\">");
-            Write(Html.ActionLink("Settings", "Index", "Settings"));
-            WriteLiteral("</li>\r\n            </ul>\r\n        </div>\r\n    </nav>\r\n" +
+            MenuItem("Settings", "Index", "Settings");
+            WriteLiteral("            </ul>\r\n        </div>\r\n    </nav>\r\n" +
                          "    <div class=\"container body-content\">\r\n");
             Write(Html.Partial("_LicenseBanner"));
             Write(RenderBody());
