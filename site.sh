@@ -16,7 +16,11 @@ export TASKSCHEDULER_DIR=${TASKSCHEDULER_DIR:-$RUN_DIR/tasks}
 
 stop() {
   for p in nginx fastcgi cloud; do
-    if [ -f "$RUN_DIR/$p.pid" ]; then kill "$(cat "$RUN_DIR/$p.pid")" 2>/dev/null || true; rm -f "$RUN_DIR/$p.pid"; fi
+    [ -f "$RUN_DIR/$p.pid" ] || continue
+    pid=$(cat "$RUN_DIR/$p.pid")
+    kill "$pid" 2>/dev/null || true
+    for _ in $(seq 1 50); do kill -0 "$pid" 2>/dev/null || break; sleep 0.1; done
+    rm -f "$RUN_DIR/$p.pid"
   done
 }
 

@@ -8,6 +8,7 @@ cd "$top"
 dotnet build AzMM.sln -nologo -v q || { echo "0 passed, 1 failed"; exit 1; }
 
 run=$top/build/test-run
+RUN_DIR=$run ./site.sh stop
 rm -rf "$run" && mkdir -p "$run"
 cp -r build/Website "$run/Website"
 cp tests/ViewHost/bin/Debug/ViewHost.dll "$run/Website/bin/"

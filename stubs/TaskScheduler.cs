@@ -98,8 +98,8 @@ namespace Microsoft.Win32.TaskScheduler
         {
             get
             {
-                var next = Enabled ? Definition.Triggers.Where(t => t.Enabled).Select(t => t.NextStart(DateTime.Now)).Where(d => d != DateTime.MinValue) : null;
-                return next == null || !next.Any() ? DateTime.MinValue : next.Min();
+                var starts = Definition.Triggers.Where(t => Enabled && t.Enabled).Select(t => t.NextStart(DateTime.Now)).Where(d => d != DateTime.MinValue).ToList();
+                return starts.Count == 0 ? DateTime.MinValue : starts.Min();
             }
         }
 

@@ -84,9 +84,9 @@ namespace MM.Controllers
             {
                 string Message = ex.Message;
 
-                //These are the errors that commonly occur when incorrect key is used; Mono words their messages differently.
-                if (Message == "Invalid length for a Base-64 char array or string." || Message == "Length of the data to decrypt is invalid."
-                    || ex is FormatException || ex is System.Security.Cryptography.CryptographicException)
+                //These are the errors that commonly occur when incorrect key is used (a key that is no Base-64 text, or
+                //data that can't be decrypted); they are told by type, since .NET and Mono word their messages differently.
+                if (ex is FormatException || ex is System.Security.Cryptography.CryptographicException)
                 {
                     Message = "License Key Invalid.  Please contact support@mm-licensing.example";
                 }
