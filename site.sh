@@ -67,6 +67,9 @@ CONF
 
   wait_for "http://127.0.0.1:$CLOUD_PORT/"
   wait_for "http://127.0.0.1:$SITE_PORT/Scripts/jquery.min.js" -f
+  for p in cloud fastcgi nginx; do
+    kill -0 "$(cat "$RUN_DIR/$p.pid")" 2>/dev/null || { echo "$p did not start (a port in use?): see $RUN_DIR/logs" >&2; return 1; }
+  done
   echo "site: http://127.0.0.1:$SITE_PORT/  (cloud stand-in: http://127.0.0.1:$CLOUD_PORT/)"
 }
 
