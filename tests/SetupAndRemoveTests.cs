@@ -30,7 +30,7 @@ public class SetupAndRemoveTests
 
     private static Process Start(string dir, string file, string arguments)
     {
-        var start = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir };
+        var start = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = dir };
         start.EnvironmentVariables["IIS_CONFIG"] = Path.Combine(dir, "iis.config");
         start.EnvironmentVariables["AD_ACCOUNTS"] = Path.Combine(dir, "accounts");
         start.EnvironmentVariables["MONO_IOMAP"] = "all";
@@ -49,14 +49,15 @@ public class SetupAndRemoveTests
         var process = Start(dir, "mono", "AzMMConfig.exe");
         try
         {
-            for (int i = 0; i < 60 && Windows().Length == 0; i++) { Thread.Sleep(500); }
+            for (int i = 0; i < 60 && Windows().Length == 0 && !process.HasExited; i++) { Thread.Sleep(500); }
+            Assert.False(process.HasExited, "The setup program ended: " + (process.HasExited ? process.StandardError.ReadToEnd() : ""));
             Run(".", "xdotool", "mousemove --window " + Windows()[0] + " 300 23 click 1");
             foreach (var value in values) { Run(".", "xdotool", "key ctrl+a type --delay 10 '" + value + "'"); Run(".", "xdotool", "key Tab"); }
             Run(".", "xdotool", "key Return");
             for (int i = 0; i < 60 && Windows().Length < 2; i++) { Thread.Sleep(500); }
             Assert.Equal(2, Windows().Length);
         }
-        finally { process.Kill(); process.WaitForExit(); }
+        finally { if (!process.HasExited) { process.Kill(); } process.WaitForExit(); }
     }
 
     private static string Setting(XDocument config, string key)
