@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
 using Microsoft.Win32.TaskScheduler;
 using Xunit;
 
