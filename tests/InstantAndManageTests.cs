@@ -56,6 +56,15 @@ public class InstantAndManageTests
         Assert.True(Site.RuleEnabled(Site.RuleId("CPU-High")));
         Assert.True(Site.RuleEnabled(Site.RuleId("Disk-Space-Low")));
 
+        // An executable path with more spaces puts the rule list further along, where the details read it.
+        var task = Site.Tasks(startName).Single();
+        task.Definition.Actions[0].Path = @"C:\Program Files (x86)\Cloud Ops\Azure Maintenance Mode Scheduler\AzMM.exe";
+        new TaskService().GetFolder("AzureMM").RegisterTaskDefinition(startName, task.Definition, TaskCreation.CreateOrUpdate, null, null, TaskLogonType.Password);
+        Assert.Contains("<dt>Objects:</dt><dd> (CPU-High): (Disk-Space-Low)</dd>", browser.Get("Home/GetManageofClass/" + Uri.EscapeDataString(startName)));
+        Site.RuleEnabled(Site.RuleId("CPU-High"), false);
+        Assert.Contains("Stopped Successfully", browser.Post("Home/Manage", "ObjectID", startName, "MMAction", "Stop"));
+        Assert.True(Site.RuleEnabled(Site.RuleId("CPU-High")));
+
         Assert.Contains("Deleted Successfully", browser.Post("Home/Manage", "ObjectID", startName, "MMAction", "Delete"));
         Assert.Empty(Site.Tasks("managed"));
     }

@@ -55,7 +55,7 @@ namespace MM.Controllers
             string[] comlist = null;
             if (iscsv == "true")
             {
-                if (Request.Files[0] != null)
+                if (Request.Files.Count > 0 && Request.Files[0] != null)
                 {
                     HttpPostedFileBase reqfile = Request.Files[0];
                     var sr = new StreamReader(reqfile.InputStream);

@@ -201,7 +201,7 @@ namespace MM.Models
                      .Cast<Match>()
                      .Select(m => m.Value)
                       .ToList();
-                    var rules = paramList[5].Replace("\"", "").TrimEnd(',');
+                    var rules = (paramList[2] == "Maintenance" ? paramList[5] : paramList[7]).Replace("\"", "").TrimEnd(',');
                     var ruleList = rules.Split(':').ToList();
                     foreach (var r in ruleList)
                     {

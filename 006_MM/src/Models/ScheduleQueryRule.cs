@@ -46,6 +46,7 @@ namespace MM.Models
 			public string query { get; set; }
 			public string timeAggregation { get; set; }
 			public string metricMeasureColumn { get; set; }
+			[JsonProperty("operator")]
 			public string _operator { get; set; }
 			public float threshold { get; set; }
 			public Failingperiods failingPeriods { get; set; }

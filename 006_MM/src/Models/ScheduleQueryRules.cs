@@ -57,10 +57,7 @@ namespace MM.Models
 			public string query { get; set; }
 			public string timeAggregation { get; set; }
 			public string metricMeasureColumn { get; set; }
-			/// <summary>
-			/// Newtonsoft binds by exact property name, so this field does not map to the JSON
-			/// "operator" key.
-			/// </summary>
+			[JsonProperty("operator")]
 			public string _operator { get; set; }
 			public float threshold { get; set; }
 			public Failingperiods failingPeriods { get; set; }
