@@ -18,6 +18,7 @@ export SITE_URL=http://127.0.0.1:$SITE_PORT/ CLOUD_URL=http://127.0.0.1:$CLOUD_P
 export DISPLAY=:98
 Xvfb $DISPLAY -screen 0 1024x768x24 >"$run/xvfb.log" 2>&1 &
 xvfb=$!
+for i in $(seq 50); do [ -S /tmp/.X11-unix/X${DISPLAY#:} ] && break; sleep 0.2; done
 trap './site.sh stop; kill $xvfb 2>/dev/null' EXIT
 ./site.sh start || { echo "0 passed, 1 failed"; exit 1; }
 

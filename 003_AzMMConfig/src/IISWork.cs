@@ -12,46 +12,48 @@ namespace AzMMConfig
         public static void SetAppPool(string myAppPoolName, string myAppPoolUser, string myAppPoolPass)
         {
             //Configure new app-pool for Viewer site
-            ServerManager vsrvman = new ServerManager();
+            using (ServerManager vsrvman = new ServerManager())
+            {
+                ApplicationPool apc_myAppiAppPool = vsrvman.ApplicationPools.Add(myAppPoolName);
 
-            ApplicationPool apc_myAppiAppPool = vsrvman.ApplicationPools.Add(myAppPoolName);
+                apc_myAppiAppPool.AutoStart = true;
+                apc_myAppiAppPool.ManagedPipelineMode = ManagedPipelineMode.Integrated;
+                apc_myAppiAppPool.ManagedRuntimeVersion = "v4.0";
+                apc_myAppiAppPool.ProcessModel.IdleTimeout = TimeSpan.Zero;
+                apc_myAppiAppPool.Recycling.PeriodicRestart.Time = TimeSpan.Zero;
+                apc_myAppiAppPool.SetAttributeValue("startmode", "AlwaysRunning");
+                apc_myAppiAppPool.SetAttributeValue("autostart", true);
+                apc_myAppiAppPool.ProcessModel.IdentityType = ProcessModelIdentityType.NetworkService;
 
-            apc_myAppiAppPool.AutoStart = true;
-            apc_myAppiAppPool.ManagedPipelineMode = ManagedPipelineMode.Integrated;
-            apc_myAppiAppPool.ManagedRuntimeVersion = "v4.0";
-            apc_myAppiAppPool.ProcessModel.IdleTimeout = TimeSpan.Zero;
-            apc_myAppiAppPool.Recycling.PeriodicRestart.Time = TimeSpan.Zero;
-            apc_myAppiAppPool.SetAttributeValue("startmode", "AlwaysRunning");
-            apc_myAppiAppPool.SetAttributeValue("autostart", true);
-            apc_myAppiAppPool.ProcessModel.IdentityType = ProcessModelIdentityType.NetworkService;
+                apc_myAppiAppPool.ProcessModel.IdentityType = ProcessModelIdentityType.SpecificUser;
 
-            apc_myAppiAppPool.ProcessModel.IdentityType = ProcessModelIdentityType.SpecificUser;
+                apc_myAppiAppPool.ProcessModel.UserName = myAppPoolUser;
+                apc_myAppiAppPool.ProcessModel.Password = myAppPoolPass;
 
-            apc_myAppiAppPool.ProcessModel.UserName = myAppPoolUser;
-            apc_myAppiAppPool.ProcessModel.Password = myAppPoolPass;
-
-            vsrvman.CommitChanges();
+                vsrvman.CommitChanges();
+            }
         }
 
         public static string CreateSite(string myAppPoolName)
         {
-            ServerManager vsrvman = new ServerManager();
+            using (ServerManager vsrvman = new ServerManager())
+            {
+                Site appSite = vsrvman.Sites["Default Web Site"];
 
-            Site appSite = vsrvman.Sites["Default Web Site"];
+                string myRightSite = Assembly.GetEntryAssembly().Location;
+                myRightSite = myRightSite.Replace("AzMMConfig.exe", "Website");
 
-            string myRightSite = Assembly.GetEntryAssembly().Location;
-            myRightSite = myRightSite.Replace("AzMMConfig.exe", "Website");
+                Application viewerApp = appSite.Applications.Add("/AzMM", myRightSite);
 
-            Application viewerApp = appSite.Applications.Add("/AzMM", myRightSite);
+                viewerApp.ApplicationPoolName = myAppPoolName;
 
-            viewerApp.ApplicationPoolName = myAppPoolName;
+                viewerApp.SetAttributeValue("preloadEnabled", true);
 
-            viewerApp.SetAttributeValue("preloadEnabled", true);
+                //Don't forget to save!
+                vsrvman.CommitChanges();
 
-            //Don't forget to save!
-            vsrvman.CommitChanges();
-
-            return myRightSite;
+                return myRightSite;
+            }
         }
 
         public static void SetConfig(string path, string TennantIDBox, string clientIDBox, string clientSecretBox, string domainBox, string myAppPoolUser, string myAppPoolPass, string dateConfig)
@@ -84,24 +86,26 @@ namespace AzMMConfig
 
         private static void DeleteApplicationPool()
         {
-            ServerManager vsrvman = new ServerManager();
-
-            ApplicationPool ViewerApplicationPool = vsrvman.ApplicationPools["AzMMAppPool"];
-            vsrvman.ApplicationPools.Remove(ViewerApplicationPool);
-            vsrvman.CommitChanges();
+            using (ServerManager vsrvman = new ServerManager())
+            {
+                ApplicationPool ViewerApplicationPool = vsrvman.ApplicationPools["AzMMAppPool"];
+                vsrvman.ApplicationPools.Remove(ViewerApplicationPool);
+                vsrvman.CommitChanges();
+            }
         }
 
         private static void DeleteWebsite()
         {
-            ServerManager vsrvman = new ServerManager();
-
-            Site defaultSite = vsrvman.Sites["Default Web Site"];
-            Application azMMApp = defaultSite.Applications["/AzMM"];
-            //remove if it exists
-            if (azMMApp != null)
+            using (ServerManager vsrvman = new ServerManager())
             {
-                defaultSite.Applications.Remove(azMMApp);
-                vsrvman.CommitChanges();
+                Site defaultSite = vsrvman.Sites["Default Web Site"];
+                Application azMMApp = defaultSite.Applications["/AzMM"];
+                //remove if it exists
+                if (azMMApp != null)
+                {
+                    defaultSite.Applications.Remove(azMMApp);
+                    vsrvman.CommitChanges();
+                }
             }
         }
 

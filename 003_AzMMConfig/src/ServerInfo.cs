@@ -15,13 +15,15 @@ namespace AzMMConfig
 
             try
             {
-                RegistryKey currentKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64).OpenSubKey("AzureMM", true);
-
-                if (currentKey != null)
+                using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64))
+                using (RegistryKey currentKey = baseKey.OpenSubKey("AzureMM", true))
                 {
-                    myAzInfo.TennantID = currentKey.GetValue("TenId", "").ToString();
-                    myAzInfo.AppID = currentKey.GetValue("AppID", "").ToString();
-                    myAzInfo.CliID = currentKey.GetValue("CliID", "").ToString();
+                    if (currentKey != null)
+                    {
+                        myAzInfo.TennantID = currentKey.GetValue("TenId", "").ToString();
+                        myAzInfo.AppID = currentKey.GetValue("AppID", "").ToString();
+                        myAzInfo.CliID = currentKey.GetValue("CliID", "").ToString();
+                    }
                 }
             }
             catch (Exception) { }

@@ -30,24 +30,24 @@ namespace removeMM {
         }
 
         public static void DeleteApplicationPool() {
-            var serverManager = new ServerManager();
+            using (var serverManager = new ServerManager()) {
+                var applicationPool = serverManager.ApplicationPools[appPoolName];
 
-            var applicationPool = serverManager.ApplicationPools[appPoolName];
-
-            serverManager.ApplicationPools.Remove(applicationPool);
-            serverManager.CommitChanges();
+                serverManager.ApplicationPools.Remove(applicationPool);
+                serverManager.CommitChanges();
+            }
         }
 
         private static void DeleteWebsite() {
-            var serverManager = new ServerManager();
+            using (var serverManager = new ServerManager()) {
+                var website = serverManager.Sites[webName];
+                // If the site or the application is missing, the lookup yields null and the next call
+                // throws, which Main catches.
+                var application = website.Applications[appName];
 
-            var website = serverManager.Sites[webName];
-            // If the site or the application is missing, the lookup yields null and the next call
-            // throws, which Main catches.
-            var application = website.Applications[appName];
-
-            website.Applications.Remove(application);
-            serverManager.CommitChanges();
+                website.Applications.Remove(application);
+                serverManager.CommitChanges();
+            }
         }
 
         private static void ResetWebsite() {
