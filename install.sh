@@ -8,5 +8,5 @@ if ! dpkg -s $packages >/dev/null 2>&1; then
   apt-get update
   DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends $packages
 fi
-(cd 006_MM && npm ci --no-audit --no-fund)
+(cd MM && npm ci --no-audit --no-fund)
 dotnet build AzMM.sln -nologo

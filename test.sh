@@ -11,7 +11,7 @@ run=$top/build/test-run
 RUN_DIR=$run ./site.sh stop
 rm -rf "$run" && mkdir -p "$run"
 cp -r build/Website "$run/Website"
-sed 's/127\.0\.0\.1:8089/127.0.0.1:8099/' 006_MM/Web.config >"$run/Website/Web.config"
+sed 's/127\.0\.0\.1:8089/127.0.0.1:8099/' MM/Web.config >"$run/Website/Web.config"
 export RUN_DIR=$run SITE_DIR=$run/Website SITE_PORT=8098 FCGI_PORT=9098 CLOUD_PORT=8099
 export TASKSCHEDULER_DIR=$run/tasks INSTALL_DIR=$top/build REPO_DIR=$top
 export SITE_URL=http://127.0.0.1:$SITE_PORT/ CLOUD_URL=http://127.0.0.1:$CLOUD_PORT

@@ -16,7 +16,7 @@ public class SetupAndRemoveTests
         var dir = Path.Combine(Path.GetTempPath(), "azmm-install-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(dir, "Website"));
         foreach (var file in new[] { "AzMMConfig.exe", "removeMM.exe", "Stubs.dll" }) { File.Copy(Path.Combine(InstallDir, file), Path.Combine(dir, file)); }
-        File.Copy(Path.Combine(Site.RepoDir, "006_MM/Web.config"), Path.Combine(dir, "Website/Web.config"));
+        File.Copy(Path.Combine(Site.RepoDir, "MM/Web.config"), Path.Combine(dir, "Website/Web.config"));
         File.WriteAllText(Path.Combine(dir, "accounts"), "CORP\\admin:S3cret!\n");
         return dir;
     }
