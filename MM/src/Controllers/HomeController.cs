@@ -26,7 +26,7 @@ namespace MM.Controllers
         }
 
         [HttpPost]
-        public ActionResult Rules(MMObjects computer)
+        public ActionResult Rules(MMObjects mmObjects)
         {
             var results = new ProcessResult();
 
@@ -37,7 +37,7 @@ namespace MM.Controllers
 
                 var aadToken = Session["AADToken"] as AADToken;
 
-                results = MMObjects.DoMaintenance(computer, false, aadToken);
+                results = MMObjects.DoMaintenance(mmObjects, false, aadToken);
                 Core.CreateEventLog("Azure Schedule Maintenance :  \"" + results.TaskName + "\" created by " + User.Identity.Name, 131); //Azure Maintenance Split Schedule:
             }
             catch (System.Exception ex)
@@ -97,16 +97,16 @@ namespace MM.Controllers
             if (Session["Rules"] == null)
                 Session.Add("Rules", RuleObjects.GetRules(subs, aadToken));
 
-            MMTargetObjects r1 = MMTargetObjects.GetTargetObjects(((List<RuleObjects>)Session["Rules"]), comlist, comlistID);
-            r1.TypeOfObjects = "Rules";
-            r1.SingleOrMultiple = objectType;
+            MMTargetObjects targetObjects = MMTargetObjects.GetTargetObjects(((List<RuleObjects>)Session["Rules"]), comlist, comlistID);
+            targetObjects.TypeOfObjects = "Rules";
+            targetObjects.SingleOrMultiple = objectType;
 
-            return PartialView("_TargetObjectsPartial", r1);
+            return PartialView("_TargetObjectsPartial", targetObjects);
         }
 
         #endregion
 
-        #region Instant Mainteance
+        #region Instant Maintenance
 
         public ActionResult InstantMM()
         {
@@ -123,18 +123,17 @@ namespace MM.Controllers
         public ActionResult InstantMM(string RuleName, string RuleID, string Min, string MMAction)
         {
             //The start date and time will is current time.
-            var d1 = DateTime.Now;
+            var startTime = DateTime.Now;
 
             //Convert string to int. Add Minuetes to End Date/Time
-            var d2 = d1.AddMinutes(Convert.ToDouble(Min));
+            var endTime = startTime.AddMinutes(Convert.ToDouble(Min));
 
             //Create new object.
             var oSch = new MMObjects();
 
             if (RuleName == null)
             {
-                var oP = new string[] { RuleID };
-                oSch.ObjectsForMm = oP;
+                oSch.ObjectsForMm = new string[] { RuleID };
             }
             else
             {
@@ -155,8 +154,7 @@ namespace MM.Controllers
                 {
                     if (r.objname == RuleName)
                     {
-                        var oP = new string[] { r.objguid };
-                        oSch.ObjectsForMm = oP;
+                        oSch.ObjectsForMm = new string[] { r.objguid };
                         RuleID = r.objguid;
 
                         break;
@@ -167,8 +165,8 @@ namespace MM.Controllers
             var oS = new ScheduleInfo();
             oS.Category = "PlannedOther";
             oS.DailyDays = 1;
-            oS.StartTime = d1.ToString(SiteGlobal.DateFormat);
-            oS.EndTime = d2.ToString(SiteGlobal.DateFormat);
+            oS.StartTime = startTime.ToString(SiteGlobal.DateFormat);
+            oS.EndTime = endTime.ToString(SiteGlobal.DateFormat);
             oSch.Schedule = oS;
 
             var results = new ProcessResult();
@@ -246,8 +244,8 @@ namespace MM.Controllers
         }
         public PartialViewResult GetManageSchedules()
         {
-            var objms = MMSchedule.GetMMSchedulesListMM();
-            return PartialView("_ManageSchedulesPartial", objms);
+            var schedules = MMSchedule.GetMMSchedulesListMM();
+            return PartialView("_ManageSchedulesPartial", schedules);
         }
         public PartialViewResult GetManageofClass(string id)
         {
@@ -256,18 +254,18 @@ namespace MM.Controllers
 
             var aadToken = Session["AADToken"] as AADToken;
 
-            var objms = MMSchedule.GetMMSchedulesMM(id, aadToken);
+            var schedules = MMSchedule.GetMMSchedulesMM(id, aadToken);
 
-            var comp = new MMSchedule();
-            foreach (var m in objms)
+            var schedule = new MMSchedule();
+            foreach (var m in schedules)
             {
                 if (m.ScheduleName == id)
                 {
-                    comp = m;
+                    schedule = m;
                 }
             }
 
-            return PartialView("_ManagePartial", comp);
+            return PartialView("_ManagePartial", schedule);
         }
 
         #endregion

@@ -25,9 +25,6 @@ namespace MM.Controllers
             //Return for response
             ProcessResult results = new ProcessResult();
 
-            //Send Message
-            string sMessage = "";
-            ProcessResult r1 = new ProcessResult();
             Configuration configManager = WebConfigurationManager.OpenWebConfiguration("~");
             AppSettingsSection section = (AppSettingsSection)configManager.GetSection("appSettings");
 
@@ -39,10 +36,8 @@ namespace MM.Controllers
                 configManager.Save(); //Save Web.Config
             }
 
-            sMessage = "<b>Sucess:</b> Configuration has been updated sucessfully";
-            r1.Message = sMessage;
-            r1.Successful = true;
-            results = r1;
+            results.Message = "<b>Sucess:</b> Configuration has been updated sucessfully";
+            results.Successful = true;
 
             return PartialView("_InstallLoading", results);
         }

@@ -106,7 +106,7 @@ namespace MM.Models
             return theSchedules;
         }
 
-        public static string GetFrequncyType(int freqType)
+        public static string GetFrequencyType(int freqType)
         {
             var result = "None";
             switch (freqType)
@@ -262,7 +262,7 @@ namespace MM.Models
                 t.DaysInterval = (short)rules.Schedule.DailyDays;
                 if (rules.Schedule.EndRecurrence != null)
                 {
-                    t.EndBoundary = DateTime.ParseExact(rules.Schedule.EndRecurrence.ToString(), SiteGlobal.DateFormat, null);
+                    t.EndBoundary = DateTime.ParseExact(rules.Schedule.EndRecurrence, SiteGlobal.DateFormat, null);
                     if (t.EndBoundary < theEnd) { throw new Exception("  End Recurrence must be greater than End Time"); }
                 }
                 td.Triggers.Add(t); t.Enabled = true;
@@ -280,7 +280,7 @@ namespace MM.Models
                 t.WeeksInterval = (short)rules.Schedule.WeeklyWeeks;
                 if (rules.Schedule.EndRecurrence != null)
                 {
-                    t.EndBoundary = DateTime.ParseExact(rules.Schedule.EndRecurrence.ToString(), SiteGlobal.DateFormat, null);
+                    t.EndBoundary = DateTime.ParseExact(rules.Schedule.EndRecurrence, SiteGlobal.DateFormat, null);
                     if (t.EndBoundary < theEnd) { throw new Exception("  End Recurrence must be greater than End Time"); }
                 }
                 td.Triggers.Add(t); t.Enabled = true;
@@ -292,7 +292,7 @@ namespace MM.Models
                 else { t.StartBoundary = theEnd; }
                 if (rules.Schedule.EndRecurrence != null)
                 {
-                    t.EndBoundary = DateTime.ParseExact(rules.Schedule.EndRecurrence.ToString(), SiteGlobal.DateFormat, null);
+                    t.EndBoundary = DateTime.ParseExact(rules.Schedule.EndRecurrence, SiteGlobal.DateFormat, null);
                     if (t.EndBoundary < theEnd) { throw new Exception("  End Recurrence must be greater than End Time"); }
                 }
                 int[] someDays = new int[] { rules.Schedule.MonthlyDay };
@@ -308,7 +308,7 @@ namespace MM.Models
                 else { t.StartBoundary = theEnd; }
                 if (rules.Schedule.EndRecurrence != null)
                 {
-                    t.EndBoundary = DateTime.ParseExact(rules.Schedule.EndRecurrence.ToString(), SiteGlobal.DateFormat, null);
+                    t.EndBoundary = DateTime.ParseExact(rules.Schedule.EndRecurrence, SiteGlobal.DateFormat, null);
                     if (t.EndBoundary < theEnd) { throw new Exception("  End Recurrence must be greater than End Time"); }
                 }
                 t.MonthsOfYear = MonthsOfTheYear.AllMonths;
@@ -325,7 +325,7 @@ namespace MM.Models
             if (rules.Schedule.JobName != null) { taskName = rules.Schedule.JobName + " - Maintenance Mode"; }
             taskName = Regex.Replace(taskName, @"[?\/:*\""<>|]", " ");
             taskName = taskName.Trim();
-            if (taskName.Length > 229) { taskName = taskName.Length <= 229 ? taskName : taskName.Substring(0, 229); }
+            if (taskName.Length > 229) { taskName = taskName.Substring(0, 229); }
 
             var executable = System.Environment.GetEnvironmentVariable("programfiles") + "\\Azure Maintenance Mode Scheduler" + "\\AzMM.exe";
             var parameters = " \"" + QuotedArgumentText(paramList) + "\" " + durationMinutes.ToString() + " \"" + QuotedArgumentText(rules.Schedule.Comment) + "\" " + "\"" + QuotedArgumentText(rules.Schedule.Category) + "\" " + "\"" + startOrEnd + "\" ";

@@ -11,64 +11,64 @@ namespace MM.Models
         public List<SelectListItem> TargetObjectsList { get; set; }
         public string TypeOfObjects { get; set; }
         public string SingleOrMultiple { get; set; }
-        public List<string> NotFoundOjbects { get; set; }
+        public List<string> NotFoundObjects { get; set; }
 
         #region Methods
 
-        public static List<SelectListItem> GetTargetObjects(List<RuleObjects> omRules, string[] splitobejctNames)
+        public static List<SelectListItem> GetTargetObjects(List<RuleObjects> omRules, string[] splitObjectNames)
         {
             var allListObjs = new List<SelectListItem>();
 
-            foreach (var o1 in omRules)
+            foreach (var rule in omRules)
             {
-                allListObjs.Add(new SelectListItem { Text = o1.objname, Value = o1.objguid });
+                allListObjs.Add(new SelectListItem { Text = rule.objname, Value = rule.objguid });
             }
 
             return allListObjs;
         }
-        public static MMTargetObjects GetTargetObjects(List<RuleObjects> omRules, string[] splitobejctNames, string[] splitobejctIDs)
+        public static MMTargetObjects GetTargetObjects(List<RuleObjects> omRules, string[] splitObjectNames, string[] splitObjectIDs)
         {
             var tarObj = new MMTargetObjects();
             var allListObjs = new List<SelectListItem>();
             var foundObjsNames = new List<string>();
             var notfoundObjsNames = new List<string>();
 
-            foreach (var o1 in omRules)
+            foreach (var rule in omRules)
             {
-                if (splitobejctNames != null)
+                if (splitObjectNames != null)
                 {
-                    if (splitobejctNames.Contains(o1.objname.ToLower()))
+                    if (splitObjectNames.Contains(rule.objname.ToLower()))
                     {
-                        allListObjs.Add(new SelectListItem { Text = o1.objname, Value = o1.objguid.ToString(), Selected = true });
-                        foundObjsNames.Add(o1.objname.ToLower());
+                        allListObjs.Add(new SelectListItem { Text = rule.objname, Value = rule.objguid, Selected = true });
+                        foundObjsNames.Add(rule.objname.ToLower());
                     }
                     else
                     {
-                        allListObjs.Add(new SelectListItem { Text = o1.objname, Value = o1.objguid.ToString() });
+                        allListObjs.Add(new SelectListItem { Text = rule.objname, Value = rule.objguid });
                     }
                 }
-                else if (splitobejctIDs != null)
+                else if (splitObjectIDs != null)
                 {
-                    if (splitobejctIDs.Contains(o1.objguid.ToString()))
+                    if (splitObjectIDs.Contains(rule.objguid))
                     {
-                        allListObjs.Add(new SelectListItem { Text = o1.objname, Value = o1.objguid.ToString(), Selected = true });
-                        foundObjsNames.Add(o1.objname.ToLower());
+                        allListObjs.Add(new SelectListItem { Text = rule.objname, Value = rule.objguid, Selected = true });
+                        foundObjsNames.Add(rule.objname.ToLower());
                     }
                     else
                     {
-                        allListObjs.Add(new SelectListItem { Text = o1.objname, Value = o1.objguid.ToString() });
+                        allListObjs.Add(new SelectListItem { Text = rule.objname, Value = rule.objguid });
                     }
                 }
                 else
                 {
-                    allListObjs.Add(new SelectListItem { Text = o1.objname, Value = o1.objguid.ToString() });
+                    allListObjs.Add(new SelectListItem { Text = rule.objname, Value = rule.objguid });
                 }
             }
 
-            if (splitobejctNames != null)
+            if (splitObjectNames != null)
             {
                 //Find out what objects didnt match
-                foreach (var rul in splitobejctNames)
+                foreach (var rul in splitObjectNames)
                 {
                     if (!foundObjsNames.Contains(rul))
                     {
@@ -78,7 +78,7 @@ namespace MM.Models
             }
 
             tarObj.TargetObjectsList = allListObjs;
-            tarObj.NotFoundOjbects = notfoundObjsNames;
+            tarObj.NotFoundObjects = notfoundObjsNames;
 
             return tarObj;
         }

@@ -90,12 +90,11 @@ namespace MM.Models
 		/// Reads the rule, flips properties.enabled and writes the whole document back with PUT, so
 		/// every other field is resent as fetched.
 		/// </summary>
-		public static void ModifyAlerts(AADToken aADToken, string schUri, string EnableOrDisable)
+		public static void ModifyAlerts(AADToken aadToken, string schUri, string EnableOrDisable)
 		{
 			string requestBody;
 			IRestResponse response;
 			dynamic jsonBody;
-			AADToken aadToken = aADToken;
 
 			RestClient restClient = new RestClient(SiteGlobal.ManagementUrl + schUri + "?api-version=2021-08-01");
 			restClient.Timeout = -1;
@@ -132,10 +131,8 @@ namespace MM.Models
 			restRequest = new RestRequest(Method.PUT);
 			restRequest.AddHeader("Authorization", "Bearer " + aadToken.access_token);
 			restRequest.AddHeader("Content-Type", "application/json");
-			
-			dynamic cData = jsonBody;
 
-			restRequest.AddParameter("application/json", cData, ParameterType.RequestBody);
+			restRequest.AddParameter("application/json", jsonBody, ParameterType.RequestBody);
 
 			response = restClient.Execute(restRequest);
 

@@ -7,7 +7,7 @@ namespace MM.Models
 {
 	public class Settings
 	{
-		#region Proterties
+		#region Properties
 		public string DateConfig { get; set; }
 
 		[DisplayName("License Key:")]

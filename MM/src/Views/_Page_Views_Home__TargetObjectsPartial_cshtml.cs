@@ -25,10 +25,10 @@ namespace ASP
                 Write(Html.DropDownList("RuleID", Model.TargetObjectsList,
                     new { @class = "chosen-select form-control", data_placeholder = "Select A Rule" }));
             }
-            if (Model.NotFoundOjbects.Count > 0)
+            if (Model.NotFoundObjects.Count > 0)
             {
                 WriteLiteral("<div class=\"alert alert-warning notfound\">Not found:\r\n    <ul>\r\n");
-                foreach (var name in Model.NotFoundOjbects)
+                foreach (var name in Model.NotFoundObjects)
                 {
                     WriteLiteral("        <li>");
                     Write(name);
