@@ -12,47 +12,47 @@ namespace AzMMConfig
         public static void SetAppPool(string myAppPoolName, string myAppPoolUser, string myAppPoolPass)
         {
             //Configure new app-pool for Viewer site
-            using (ServerManager vsrvman = new ServerManager())
+            using (ServerManager serverManager = new ServerManager())
             {
-                ApplicationPool apc_myAppiAppPool = vsrvman.ApplicationPools.Add(myAppPoolName);
+                ApplicationPool appPool = serverManager.ApplicationPools.Add(myAppPoolName);
 
-                apc_myAppiAppPool.AutoStart = true;
-                apc_myAppiAppPool.ManagedPipelineMode = ManagedPipelineMode.Integrated;
-                apc_myAppiAppPool.ManagedRuntimeVersion = "v4.0";
-                apc_myAppiAppPool.ProcessModel.IdleTimeout = TimeSpan.Zero;
-                apc_myAppiAppPool.Recycling.PeriodicRestart.Time = TimeSpan.Zero;
-                apc_myAppiAppPool.SetAttributeValue("startmode", "AlwaysRunning");
-                apc_myAppiAppPool.SetAttributeValue("autostart", true);
-                apc_myAppiAppPool.ProcessModel.IdentityType = ProcessModelIdentityType.NetworkService;
+                appPool.AutoStart = true;
+                appPool.ManagedPipelineMode = ManagedPipelineMode.Integrated;
+                appPool.ManagedRuntimeVersion = "v4.0";
+                appPool.ProcessModel.IdleTimeout = TimeSpan.Zero;
+                appPool.Recycling.PeriodicRestart.Time = TimeSpan.Zero;
+                appPool.SetAttributeValue("startmode", "AlwaysRunning");
+                appPool.SetAttributeValue("autostart", true);
+                appPool.ProcessModel.IdentityType = ProcessModelIdentityType.NetworkService;
 
-                apc_myAppiAppPool.ProcessModel.IdentityType = ProcessModelIdentityType.SpecificUser;
+                appPool.ProcessModel.IdentityType = ProcessModelIdentityType.SpecificUser;
 
-                apc_myAppiAppPool.ProcessModel.UserName = myAppPoolUser;
-                apc_myAppiAppPool.ProcessModel.Password = myAppPoolPass;
+                appPool.ProcessModel.UserName = myAppPoolUser;
+                appPool.ProcessModel.Password = myAppPoolPass;
 
-                vsrvman.CommitChanges();
+                serverManager.CommitChanges();
             }
         }
 
         public static string CreateSite(string myAppPoolName)
         {
-            using (ServerManager vsrvman = new ServerManager())
+            using (ServerManager serverManager = new ServerManager())
             {
-                Site appSite = vsrvman.Sites["Default Web Site"];
+                Site appSite = serverManager.Sites["Default Web Site"];
 
-                string myRightSite = Assembly.GetEntryAssembly().Location;
-                myRightSite = myRightSite.Replace("AzMMConfig.exe", "Website");
+                string sitePath = Assembly.GetEntryAssembly().Location;
+                sitePath = sitePath.Replace("AzMMConfig.exe", "Website");
 
-                Application viewerApp = appSite.Applications.Add("/AzMM", myRightSite);
+                Application viewerApp = appSite.Applications.Add("/AzMM", sitePath);
 
                 viewerApp.ApplicationPoolName = myAppPoolName;
 
                 viewerApp.SetAttributeValue("preloadEnabled", true);
 
                 //Don't forget to save!
-                vsrvman.CommitChanges();
+                serverManager.CommitChanges();
 
-                return myRightSite;
+                return sitePath;
             }
         }
 
@@ -86,25 +86,25 @@ namespace AzMMConfig
 
         private static void DeleteApplicationPool()
         {
-            using (ServerManager vsrvman = new ServerManager())
+            using (ServerManager serverManager = new ServerManager())
             {
-                ApplicationPool ViewerApplicationPool = vsrvman.ApplicationPools["AzMMAppPool"];
-                vsrvman.ApplicationPools.Remove(ViewerApplicationPool);
-                vsrvman.CommitChanges();
+                ApplicationPool ViewerApplicationPool = serverManager.ApplicationPools["AzMMAppPool"];
+                serverManager.ApplicationPools.Remove(ViewerApplicationPool);
+                serverManager.CommitChanges();
             }
         }
 
         private static void DeleteWebsite()
         {
-            using (ServerManager vsrvman = new ServerManager())
+            using (ServerManager serverManager = new ServerManager())
             {
-                Site defaultSite = vsrvman.Sites["Default Web Site"];
+                Site defaultSite = serverManager.Sites["Default Web Site"];
                 Application azMMApp = defaultSite.Applications["/AzMM"];
                 //remove if it exists
                 if (azMMApp != null)
                 {
                     defaultSite.Applications.Remove(azMMApp);
-                    vsrvman.CommitChanges();
+                    serverManager.CommitChanges();
                 }
             }
         }
