@@ -16,7 +16,7 @@ export RUN_DIR=$run SITE_DIR=$run/Website SITE_PORT=8098 FCGI_PORT=9098 CLOUD_PO
 export TASKSCHEDULER_DIR=$run/tasks INSTALL_DIR=$top/build REPO_DIR=$top
 export SITE_URL=http://127.0.0.1:$SITE_PORT/ CLOUD_URL=http://127.0.0.1:$CLOUD_PORT
 export DISPLAY=:98
-Xvfb $DISPLAY -screen 0 1024x768x24 >"$run/xvfb.log" 2>&1 &
+Xvfb $DISPLAY -noreset -screen 0 1024x768x24 >"$run/xvfb.log" 2>&1 &
 xvfb=$!
 for i in $(seq 50); do [ -S /tmp/.X11-unix/X${DISPLAY#:} ] && break; sleep 0.2; done
 trap './site.sh stop; kill $xvfb 2>/dev/null' EXIT
